@@ -21,6 +21,8 @@ namespace Eat_Shit
             // GetSettings fills the fields through ExposeData, so saved values replace the
             // defaults before the window first opens.
             settings = GetSettings<FecalSludgeSettings>();
+            // The defs load after the mod is created.
+            LongEventHandler.ExecuteWhenFinished(ApplySettingsToDef);
         }
 
         public override void DoSettingsWindowContents(Rect inRect)

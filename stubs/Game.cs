@@ -1,8 +1,4 @@
-// Stand-in for the game, which is not here: what the mod calls, drawn as text on the console.
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
+// Stand-in for the game, which is not here: what the mod calls, on the console.
 using System.Xml.Linq;
 using RimWorld;
 using UnityEngine;
@@ -63,6 +59,13 @@ namespace Verse
     {
     }
 
+    public static class LongEventHandler
+    {
+        internal static Action whenFinished;
+
+        public static void ExecuteWhenFinished(Action action) => whenFinished += action;
+    }
+
     public abstract class Mod
     {
         private ModSettings modSettings;
@@ -91,7 +94,6 @@ namespace Verse
 
         public void Write() => Scribe(true);
 
-        // ExposeData saves the values into the settings file, or loads them from it.
         internal void Scribe(bool save)
         {
             string path = GetType().Name + ".xml";
@@ -128,7 +130,7 @@ namespace Verse
 
         public void Label(string text) => Console.WriteLine(text);
 
-        // A typed number moves the slider, held within its range; any other line leaves it.
+        // A typed number moves the slider within its range.
         public float Slider(float value, float min, float max) => float.TryParse(Console.ReadLine(), out float typed) ? Math.Clamp(typed, min, max) : value;
 
         public bool ButtonText(string label)
@@ -142,6 +144,10 @@ namespace Verse
     {
         public static void Main(string[] args)
         {
+            // The mod is created before the defs load, as in the game.
+            Type modType = Directory.GetFiles(Path.Combine(args[0], "Assemblies"), "*.dll")
+                .SelectMany(dll => System.Reflection.Assembly.LoadFrom(dll).GetTypes()).First(type => type.IsSubclassOf(typeof(Mod)));
+            Mod mod = (Mod)Activator.CreateInstance(modType, new ModContentPack());
             foreach (XElement defs in Directory.GetFiles(Path.Combine(args[0], "Defs"), "*.xml").Select(XElement.Load))
             {
                 DefDatabase<ThingDef>.AllDefs.AddRange(defs.Elements("ThingDef").Select(x => new ThingDef
@@ -155,23 +161,18 @@ namespace Verse
                     stages = x.Elements("stages").Elements("li").Select(li => new ThoughtStage { baseMoodEffect = (float)li.Element("baseMoodEffect") }).ToList()
                 }));
             }
+            LongEventHandler.whenFinished?.Invoke();
 
-            Type modType = Directory.GetFiles(Path.Combine(args[0], "Assemblies"), "*.dll")
-                .SelectMany(dll => System.Reflection.Assembly.LoadFrom(dll).GetTypes()).First(type => type.IsSubclassOf(typeof(Mod)));
-            Mod mod = (Mod)Activator.CreateInstance(modType, new ModContentPack());
-
-            // The settings window: drawn while input lasts, then once more to show the last values.
+            // The window, given input: drawn while it lasts, then once more to show the last values.
             Console.WriteLine(mod.SettingsCategory());
-            bool open;
-            do
+            bool open = Console.In.Peek() != -1;
+            while (open)
             {
                 open = Console.In.Peek() != -1;
                 mod.DoSettingsWindowContents(new Rect());
             }
-            while (open);
             mod.WriteSettings();
 
-            // Each def as its info card shows it.
             foreach (ThingDef def in DefDatabase<ThingDef>.AllDefs)
             {
                 Console.WriteLine($"{def.defName}: {string.Join(", ", def.statBases.Select(s => $"{s.stat.defName} {s.value}"))}");

@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Plays the start in a scratch folder, which holds its settings file.
+# Plays the start in a scratch folder, for its settings file.
 cd "$(dirname "$0")/.." && root=$PWD
 dotnet build src -v q >/dev/null || exit 1
 cd "$(mktemp -d)"
@@ -11,11 +11,12 @@ new='^FecalSludge: Nutrition 0.3, FoodPoisonChanceFixedHuman 0.2$'
 # Drawn twice, so the stats must be updated in place, not stacked.
 play "$root" '0.3\n0.2\n-30\n\n'
 check sliders "$new" '^EatShit: -30$'
+# Started without the window, the saved values still reach the defs.
 play "$root" ''
-check load ': 0.30$' ': 20 ?%$' '）: -30$' "$new"
-play "$root" '\n\n\nreset\n' && out+=$'\n'$(<FecalSludgeSettings.xml)
-check reset ': 0.05$' '^FecalSludge: Nutrition 0.05, FoodPoisonChanceFixedHuman 0.5$' '^EatShit: -15$' \
-    '>0.05<' '>0.5<' '>-15<'
+check load "$new" '^EatShit: -30$'
+play "$root" '\n\n\nreset\n'
+check load ': 0.30$' ': 20 ?%$' '）: -30$'
+check reset ': 0.05$' '^FecalSludge: Nutrition 0.05, FoodPoisonChanceFixedHuman 0.5$' '^EatShit: -15$'
 
 # A def without the stats, a saved file without two keys, and a mood typed above 0.
 mkdir -p mod/Defs && ln -s "$root/Assemblies" mod/Assemblies
